@@ -236,7 +236,8 @@ public class BalanceController : MonoBehaviour {
 		}
 		else {
 			// On resume, the time since the pause is only credited if a fresh network tick can be
-			// read. Otherwise the tick is cleared so Update keeps retrying.
+			// read. Otherwise the tick is cleared so Update keeps retrying, and the offline check
+			// waits for UpdateCenterOfNIST.
 			if(mPrefConnection.IsNetworkConnected()) {
 				m_lBootTick = InternetTime.CurrentTickFromNIST().Ticks;
 				m_fBootTickTimer = 0.0f;
@@ -244,6 +245,7 @@ public class BalanceController : MonoBehaviour {
 			}
 			else {
 				m_lBootTick = 0;
+				m_bUpdateBootTick = true;
 			}
 		}
 	}
@@ -547,8 +549,8 @@ public class BalanceController : MonoBehaviour {
 			if(amount >= 1000 && amount % 1000000 / 1000 > 0) {
 				sb.Append (string.Format(GlobalText.GetNumbering()[2], amount % 1000000 / 1000));
 			}
-			if(amount >= 1000 && amount % 1000 > 0) {
-				// The last group is padded to 3 digits, so 1,005 ends in "005".
+			if(amount % 1000 > 0) {
+				// The last group is padded to 3 digits, so 1,005 ends in "005" and 7 gives "007".
 				sb.Append (string.Format("{0:000}", amount % 1000));
 			}
 		}
@@ -1188,7 +1190,7 @@ public class BalanceController : MonoBehaviour {
 	}
 
 	public void CalPrizeFee(out ulong min, out ulong max) {
-		ulong dcNumber = (ulong)(m_iTowerEnterUnit * 10000 * 2);
+		ulong dcNumber = (ulong)(m_iTowerPrizeUnit * 10000 * 2);
 		
 		min = (ulong)((float)dcNumber * 0.7f);
 		max = (ulong)((float)dcNumber * 1.3f);

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ShopController : MonoBehaviour {
+
+	public const int CATEGORY_PROMOTION_COUNT = 3;
+}
