@@ -1334,7 +1334,7 @@ public class BalanceController : MonoBehaviour {
 	}
 
 	public void CheckUseSkill(int kind) {
-		if(!IsPetActive(kind)) {
+		if(IsPetActive(kind)) {
 			return;
 		}
 		
