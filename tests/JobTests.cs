@@ -65,6 +65,7 @@ public class JobTests : SceneTest {
 		Run();
 		Assert.Equal(12345ul, m_save.m_lMoney);
 		Assert.Equal(3, m_save.m_iTransportLevel[1]);
+		Assert.NotEqual(0L, m_save.m_lLastSaveTick);
 
 		m_balance.ResetSaveData();
 		Assert.Equal(0ul, m_save.m_lMoney);
@@ -258,6 +259,7 @@ public class JobTests : SceneTest {
 		m_balance.CheckPetLevel(0);
 		Assert.Equal(1, m_save.m_iPetLevel[0]);
 		Assert.True(Find<PetController>("PET").m_bShown[0]);
+		Assert.False(Find<PetController>("PET").m_bShown[3]);
 
 		m_balance.CheckPetLevel(3);
 		Assert.Equal(0, m_save.m_iPetLevel[3]);
