@@ -259,6 +259,7 @@ public class BalanceController : MonoBehaviour {
 				m_lBootTick = InternetTime.CurrentTickFromNIST().Ticks;
 				m_fBootTickTimer = 0.0f;
 				CheckBootTick();
+				m_bUpdateBootTick = false;
 				m_lBootTickRate = 0.0f;
 			}
 		}
@@ -535,7 +536,7 @@ public class BalanceController : MonoBehaviour {
 		
 		StringBuilder sb = new StringBuilder();
 		if(ScriptTool.localization == 0) {
-			sb.Append (string.Format ("{0:0,0}", amount));
+			sb.Append (string.Format ("{0:#,0}", amount));
 		}
 		else {
 			if(amount >= 1000000000) {
@@ -683,8 +684,8 @@ public class BalanceController : MonoBehaviour {
 
 	/// <summary>
 	/// Walks from one above the current rank toward rank 1 and keeps the best rank whose gold ≤ the
-	/// total. A rank of 0 skips the loop, and rank only ever moves toward 1 here. Achievements fire
-	/// only when the rank changed.
+	/// total. A rank of 0 (none yet) walks every rank, and rank only ever moves toward 1 here.
+	/// Achievements fire only when the rank changed.
 	/// </summary>
 	public void CheckTowerRank() {
 		if (mPrefRank.GetRanking() == null) {
@@ -692,7 +693,7 @@ public class BalanceController : MonoBehaviour {
 		}
 
 		int top = m_iTowerRank;
-		for (int i = m_iTowerRank - 1; i > 0; --i) {
+		for (int i = (m_iTowerRank == 0 ? mPrefRank.GetRanking().Length + 1 : m_iTowerRank) - 1; i > 0; --i) {
 			if(mPrefRank.GetRanking()[i - 1].gold <= m_lTotalTowerMoney) {
 				m_iTowerRank = i;
 			}
@@ -941,10 +942,10 @@ public class BalanceController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Capacity = level × 100 − 60. For example, level 1 gives 40.
+	/// Capacity = level × 100 − 60, and 0 below level 1. For example, level 1 gives 40.
 	/// </summary>
 	public ulong GetStorageMax(int level) {
-		return (ulong)(level * 100 - 60);
+		return (ulong)Mathf.Max(level * 100 - 60, 0);
 	}
 	
 	public ulong GetStorageCost() {
@@ -1568,15 +1569,15 @@ public class BalanceController : MonoBehaviour {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.rank0);
 		}
 
-		if(m_iTowerRank <= 3) {
+		if(m_iTowerRank > 0 && m_iTowerRank <= 3) {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.rank3);
 		}
 		
-		if(m_iTowerRank <= 2) {
+		if(m_iTowerRank > 0 && m_iTowerRank <= 2) {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.rank2);
 		}
 		
-		if(m_iTowerRank <= 1) {
+		if(m_iTowerRank > 0 && m_iTowerRank <= 1) {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.rank1);
 		}
 		

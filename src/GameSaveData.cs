@@ -91,8 +91,8 @@ public class GameSaveData {
 	}
 
 	/// <summary>
-	/// A new player's progress: weapon and storage at level 1 (storage level 0 would make
-	/// GetStorageMax wrap below zero), the rest at 0. The three settings are left as they are.
+	/// A new player's progress: weapon and storage at level 1, the rest at 0. The three settings
+	/// are left as they are.
 	/// </summary>
 	public void ResetData() {
 		m_iWeaponLevel = 1;

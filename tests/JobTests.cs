@@ -145,6 +145,7 @@ public class JobTests : SceneTest {
 	[Fact]
 	public void BuyingAStorageLevel() {
 		Assert.Equal(40ul, m_balance.GetStorageMax());
+		Assert.Equal(0ul, m_balance.GetStorageMax(0));
 		Assert.Equal("057", m_balance.GetStorageCostLabel());
 		m_save.m_lMoney = 57;
 
@@ -189,7 +190,7 @@ public class JobTests : SceneTest {
 		Assert.Equal(0, m_save.m_iTowerLevel);
 		Assert.Equal(4000000ul, m_save.m_lMoney);
 
-		m_balance.m_iTowerRank = 11;
+		Assert.Equal(0, m_balance.m_iTowerRank);
 		m_balance.m_lTotalTowerMoney = 50000000;
 		m_balance.CheckTowerRank();
 		Assert.Equal(10, m_balance.m_iTowerRank);

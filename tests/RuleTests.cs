@@ -136,6 +136,9 @@ public class RuleTests : SceneTest {
 		GameScene.Send("Update");
 
 		Assert.InRange(m_save.m_fTowerCooltime, 39.0f, 41.0f);
+		// The gap is credited once.
+		m_balance.UpdateCenterOfNIST(DateTime.UtcNow.Ticks);
+		Assert.InRange(m_save.m_fTowerCooltime, 39.0f, 41.0f);
 	}
 
 	[Fact]
