@@ -259,7 +259,6 @@ public class BalanceController : MonoBehaviour {
 				m_lBootTick = InternetTime.CurrentTickFromNIST().Ticks;
 				m_fBootTickTimer = 0.0f;
 				CheckBootTick();
-				m_bUpdateBootTick = false;
 				m_lBootTickRate = 0.0f;
 			}
 		}
@@ -380,6 +379,8 @@ public class BalanceController : MonoBehaviour {
 		if(mSaveData.m_lLastSaveTick == 0 || m_lBootTick == 0) {
 			return;
 		}
+		// With both ticks known, a pending check is done, whichever caller ran it.
+		m_bUpdateBootTick = false;
 		
 		if(m_lBootTick <= mSaveData.m_lLastSaveTick) {
 			return;
@@ -693,7 +694,7 @@ public class BalanceController : MonoBehaviour {
 		}
 
 		int top = m_iTowerRank;
-		for (int i = (m_iTowerRank == 0 ? mPrefRank.GetRanking().Length + 1 : m_iTowerRank) - 1; i > 0; --i) {
+		for (int i = m_iTowerRank == 0 ? mPrefRank.GetRanking().Length : m_iTowerRank - 1; i > 0; --i) {
 			if(mPrefRank.GetRanking()[i - 1].gold <= m_lTotalTowerMoney) {
 				m_iTowerRank = i;
 			}
