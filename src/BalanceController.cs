@@ -56,7 +56,7 @@ public class BalanceController : MonoBehaviour {
 	public static ulong MaxMoney = 999999999999999999ul;
 	private long m_lBootTick = 0;
 	private float m_fBootTickTimer = 0.0f;
-	private float m_lBootTickRate = 0.0f;
+	private float m_fBootTickRetryTimer = 0.0f;
 	private long m_lSaveCounter = 0;
 	private bool m_bUpdateBootTick = false;
 	
@@ -259,7 +259,7 @@ public class BalanceController : MonoBehaviour {
 				m_lBootTick = InternetTime.CurrentTickFromNIST().Ticks;
 				m_fBootTickTimer = 0.0f;
 				CheckBootTick();
-				m_lBootTickRate = 0.0f;
+				m_fBootTickRetryTimer = 0.0f;
 			}
 		}
 		else {
@@ -283,12 +283,12 @@ public class BalanceController : MonoBehaviour {
 		}
 		else {
 			// With no network tick, retry the fetch about every 10 seconds instead of every frame.
-			m_lBootTickRate += Time.deltaTime;
+			m_fBootTickRetryTimer += Time.deltaTime;
 
-			if (mPrefConnection.IsNetworkConnected() && m_lBootTickRate > 10.0f) {
+			if (mPrefConnection.IsNetworkConnected() && m_fBootTickRetryTimer > 10.0f) {
 				m_lBootTick = InternetTime.CurrentTickFromNIST().Ticks;
 				m_fBootTickTimer = 0.0f;
-				m_lBootTickRate = 0.0f;
+				m_fBootTickRetryTimer = 0.0f;
 			}
 		}
 		
@@ -481,14 +481,14 @@ public class BalanceController : MonoBehaviour {
 		}
 
 		// Language code 0 means none has been stored yet, so localization picks its default.
-		int encCheckCode = EncryptedPlayerPrefs.GetInt("pref_language", 0);
-		if(encCheckCode == 0)
+		int languageCode = EncryptedPlayerPrefs.GetInt("pref_language", 0);
+		if(languageCode == 0)
 		{
 			Debug.Log ("INIT LAN / NEW PLAYER.");
 			ScriptTool.SetLocalization();
 		}
 		else {
-			ScriptTool.SetLocalization((LANGUAGES)encCheckCode);
+			ScriptTool.SetLocalization((LANGUAGES)languageCode);
 		}
 	}
 
@@ -1140,7 +1140,7 @@ public class BalanceController : MonoBehaviour {
 		}
 
 		ulong min, max;
-		CalwrHeightFee(out min, out max);
+		CalTowerHeightFee(out min, out max);
 		return (ulong)UnityEngine.Random.Range((float)min, (float)max);
 	}
 
@@ -1154,7 +1154,7 @@ public class BalanceController : MonoBehaviour {
 		return (ulong)UnityEngine.Random.Range((float)min, (float)max);
 	}
 
-	public void CalwrHeightFee(out ulong min, out ulong max) {
+	public void CalTowerHeightFee(out ulong min, out ulong max) {
 		if (mSaveData.m_iTowerLevel < 1) {
 			min = 1;
 			max = 1;
