@@ -301,10 +301,10 @@ public class BalanceController : MonoBehaviour {
 			
 			ulong newSellPerSecond = mSaveData.m_lSellPerSecond;
 			// The x6 speed skill takes precedence over x3. They never stack.
-			if(mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_SPEED_X6] > 0.0f) {
+			if(mSaveData.m_fSkillTimer[SkillScript.SKILL_SPEED_X6] > 0.0f) {
 				newSellPerSecond *= 6;
 			}
-			else if(mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_SPEED_X3] > 0.0f) {
+			else if(mSaveData.m_fSkillTimer[SkillScript.SKILL_SPEED_X3] > 0.0f) {
 				newSellPerSecond *= 3;
 			}
 			
@@ -571,22 +571,22 @@ public class BalanceController : MonoBehaviour {
 		
 		StringBuilder sb = new StringBuilder();
 		if(amount > 1000000000) {
-			sb.Append (string.Format("{0:F2}b", (float)amount / 1000000000.0f));
+			sb.Append (string.Format("{0:F2}b", amount / 1000000000.0f));
 		}
 		else if(amount > 1000000000 / 10) {
-			sb.Append (string.Format("{0:F1}b", (float)amount / 1000000000.0f));
+			sb.Append (string.Format("{0:F1}b", amount / 1000000000.0f));
 		}
 		else if(amount > 1000000) {
-			sb.Append (string.Format("{0:F2}m", (float)amount / 1000000.0f));
+			sb.Append (string.Format("{0:F2}m", amount / 1000000.0f));
 		}
 		else if(amount > 1000000 / 10) {
-			sb.Append (string.Format("{0:F1}m", (float)amount / 1000000.0f));
+			sb.Append (string.Format("{0:F1}m", amount / 1000000.0f));
 		}
 		else if(amount > 1000) {
-			sb.Append (string.Format("{0:F2}k", (float)amount / 1000.0f));
+			sb.Append (string.Format("{0:F2}k", amount / 1000.0f));
 		}
 		else if(amount > 1000 / 10) {
-			sb.Append (string.Format("{0:F2}k", (float)amount / 1000.0f));
+			sb.Append (string.Format("{0:F2}k", amount / 1000.0f));
 		}
 		else  {
 			sb.Append (string.Format("{0:F2}", (float)amount));
@@ -615,7 +615,7 @@ public class BalanceController : MonoBehaviour {
 	/// </summary>
 	public void GetGMoney(ulong amount, bool isPet) {
 		
-		if(isPet || mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_SPEED_X3] > 0.0f || mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_SPEED_X6] > 0.0f) {
+		if(isPet || mSaveData.m_fSkillTimer[SkillScript.SKILL_SPEED_X3] > 0.0f || mSaveData.m_fSkillTimer[SkillScript.SKILL_SPEED_X6] > 0.0f) {
 			mSaveData.m_lChests += amount;
 		}
 		else {
@@ -734,11 +734,11 @@ public class BalanceController : MonoBehaviour {
 		
 		// RAINBOW_UP takes precedence over RAINBOW. The multiplier is 2 + WOLV_LILLIPUT level, or
 		// 1 + WOLV_LECO level.
-		if(mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_RAINBOW_UP] > 0.0f) {
-			CalGMoney *= 2 + mSaveData.m_iPetLevel[(int)PetScript.WOLV_LILLIPUT];
+		if(mSaveData.m_fSkillTimer[SkillScript.SKILL_RAINBOW_UP] > 0.0f) {
+			CalGMoney *= 2 + mSaveData.m_iPetLevel[PetScript.WOLV_LILLIPUT];
 		}
-		else if(mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_RAINBOW] > 0.0f) {
-			CalGMoney *= 1 + mSaveData.m_iPetLevel[(int)PetScript.WOLV_LECO];
+		else if(mSaveData.m_fSkillTimer[SkillScript.SKILL_RAINBOW] > 0.0f) {
+			CalGMoney *= 1 + mSaveData.m_iPetLevel[PetScript.WOLV_LECO];
 		}
 		
 		return (ulong)CalGMoney;
@@ -757,7 +757,7 @@ public class BalanceController : MonoBehaviour {
 	public ulong GetWeaponCost(int level) {
 		// level^2.82 × 8, rounded, then cut down to a multiple of 100. For example, level 10 gives
 		// about 5,286, so 5,200.
-		ulong cost = (ulong)Mathf.RoundToInt (Mathf.Pow((float)level, 2.82f) * 8);
+		ulong cost = (ulong)Mathf.RoundToInt (Mathf.Pow(level, 2.82f) * 8);
 
 		if (cost > 100) {
 			cost -= cost % 100;
@@ -767,8 +767,7 @@ public class BalanceController : MonoBehaviour {
 	}
 
 	public string GetWeaponCostLabel(int level) {
-		ulong temp = GetWeaponCost (level);
-		return GetMoney3Format(temp);
+		return GetMoney3Format(GetWeaponCost (level));
 	}
 
 	/// <summary>
@@ -796,7 +795,7 @@ public class BalanceController : MonoBehaviour {
 
 		SavePreferences ();
 
-		mPrefAchievement.ReportAchievement (AchievementController.LEADER_BOARD.typeA, (long)mSaveData.m_iWeaponLevel);
+		mPrefAchievement.ReportAchievement (AchievementController.LEADER_BOARD.typeA, mSaveData.m_iWeaponLevel);
 		if (mSaveData.m_iWeaponLevel == 1) {
 			mPrefAchievement.ReportAchievement (AchievementController.ACHIEVEMENT.weaponLevel1);
 		}
@@ -889,8 +888,7 @@ public class BalanceController : MonoBehaviour {
 	
 	public string GetIndivisualSellUnitCostLabel (int kind) {
 		
-		ulong temp = GetIndivisualSellUnitCost (kind);
-		return GetMoney3Format(temp);
+		return GetMoney3Format(GetIndivisualSellUnitCost (kind));
 	}
 	
 	/// <summary>
@@ -965,8 +963,7 @@ public class BalanceController : MonoBehaviour {
 	}
 
 	public string GetStorageCostLabel() {
-		ulong temp = GetStorageCost ();
-		return GetMoney3Format(temp);
+		return GetMoney3Format(GetStorageCost ());
 	}
 
 	public bool BuyStorageLevel(int level) {
@@ -1141,7 +1138,7 @@ public class BalanceController : MonoBehaviour {
 
 		ulong min, max;
 		CalTowerHeightFee(out min, out max);
-		return (ulong)UnityEngine.Random.Range((float)min, (float)max);
+		return (ulong)UnityEngine.Random.Range(min, max);
 	}
 
 	public ulong GetDescentFee() {
@@ -1151,7 +1148,7 @@ public class BalanceController : MonoBehaviour {
 
 		ulong min, max;
 		CalDescentFee(out min, out max);
-		return (ulong)UnityEngine.Random.Range((float)min, (float)max);
+		return (ulong)UnityEngine.Random.Range(min, max);
 	}
 
 	public void CalTowerHeightFee(out ulong min, out ulong max) {
@@ -1165,8 +1162,8 @@ public class BalanceController : MonoBehaviour {
 			// 42,000..78,000.
 			ulong dcNumber = (ulong)(m_iTowerPrizeUnit * 10000 * 2);
 			
-			min = (ulong)((float)dcNumber * 0.7f);
-			max = (ulong)((float)dcNumber * 1.3f);
+			min = (ulong)(dcNumber * 0.7f);
+			max = (ulong)(dcNumber * 1.3f);
 		}
 	}
 
@@ -1179,23 +1176,23 @@ public class BalanceController : MonoBehaviour {
 
 			ulong dcNumber = (ulong)(m_iTowerPrizeUnit * 10000 * 2);
 
-			min = (ulong)((float)dcNumber * 0.7f);
-			max = (ulong)((float)dcNumber * 1.3f);
+			min = (ulong)(dcNumber * 0.7f);
+			max = (ulong)(dcNumber * 1.3f);
 		}
 	}
 
 	public void CalEnterFee(out ulong min, out ulong max) {
 		ulong dcNumber = (ulong)(m_iTowerEnterUnit * 10000 * 2);
 
-		min = (ulong)((float)dcNumber * 0.7f);
-		max = (ulong)((float)dcNumber * 1.3f);
+		min = (ulong)(dcNumber * 0.7f);
+		max = (ulong)(dcNumber * 1.3f);
 	}
 
 	public void CalPrizeFee(out ulong min, out ulong max) {
 		ulong dcNumber = (ulong)(m_iTowerPrizeUnit * 10000 * 2);
 		
-		min = (ulong)((float)dcNumber * 0.7f);
-		max = (ulong)((float)dcNumber * 1.3f);
+		min = (ulong)(dcNumber * 0.7f);
+		max = (ulong)(dcNumber * 1.3f);
 	}
 
 	public float CalculateClimbProbability(int world) {
@@ -1203,7 +1200,7 @@ public class BalanceController : MonoBehaviour {
 			return PropertyScript.STATUSES_TOWER_CLIMB_PER_DEFAULT;
 		}
 		
-		return (PropertyScript.STATUSES_TOWER_CLIMB_PER_OFFSET + Mathf.Log10((float)world) / PropertyScript.STATUSES_TOWER_CLIMB_PER_DENOMINATOR);
+		return (PropertyScript.STATUSES_TOWER_CLIMB_PER_OFFSET + Mathf.Log10(world) / PropertyScript.STATUSES_TOWER_CLIMB_PER_DENOMINATOR);
 	}
 	
 	public float CalculateDescendProbability(int world) {
@@ -1211,7 +1208,7 @@ public class BalanceController : MonoBehaviour {
 			return PropertyScript.STATUSES_TOWER_DESCEND_PER_DEFAULT;
 		}
 		
-		return (PropertyScript.STATUSES_TOWER_DESCEND_PER_OFFSET + Mathf.Log10((float)world) / PropertyScript.STATUSES_TOWER_DESCEND_PER_DENOMINATOR);
+		return (PropertyScript.STATUSES_TOWER_DESCEND_PER_OFFSET + Mathf.Log10(world) / PropertyScript.STATUSES_TOWER_DESCEND_PER_DENOMINATOR);
 	}
 	
 	/// <summary>
@@ -1267,7 +1264,7 @@ public class BalanceController : MonoBehaviour {
 			CheckTowerRankAchievement();
 		}
 
-		mPrefAchievement.ReportAchievement (AchievementController.LEADER_BOARD.typeC, (long)GetHeight ());
+		mPrefAchievement.ReportAchievement (AchievementController.LEADER_BOARD.typeC, GetHeight ());
 		
 		mPrefIGAW.LogCustomEvent("enterTower");
 		mPrefIGAW.LogCustomParameter("towerHeight" + GetHeight().ToString());
@@ -1320,14 +1317,14 @@ public class BalanceController : MonoBehaviour {
 	public bool IsPetActive(int kind) {
 		
 		if(kind == 0 || kind == 3) {
-			if(mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_SPEED_X3] > 0 || 
-			   mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_SPEED_X6] > 0) {
+			if(mSaveData.m_fSkillTimer[SkillScript.SKILL_SPEED_X3] > 0 || 
+			   mSaveData.m_fSkillTimer[SkillScript.SKILL_SPEED_X6] > 0) {
 				return true;
 			}
 		}
 		else if(kind == 1 || kind == 2) {
-			if(mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_RAINBOW] > 0 || 
-			   mSaveData.m_fSkillTimer[(int)SkillScript.SKILL_RAINBOW_UP] > 0) {
+			if(mSaveData.m_fSkillTimer[SkillScript.SKILL_RAINBOW] > 0 || 
+			   mSaveData.m_fSkillTimer[SkillScript.SKILL_RAINBOW_UP] > 0) {
 				return true;
 			}
 		}
@@ -1374,10 +1371,10 @@ public class BalanceController : MonoBehaviour {
 		bool bTimerFinished = false;
 		
 		m_bSkillChanged = false;
-		for(int i=0; i<(int)SkillScript.SKILL_MAX; ++i) {
+		for(int i=0; i<SkillScript.SKILL_MAX; ++i) {
 			// While the transport runs alone, only the ATTACK and THROB timers count down.
 			if(mPrefPlayer.m_bTransportAlone) {
-				if(i != (int)SkillScript.SKILL_ATTACK && i != (int)SkillScript.SKILL_THROB ) {
+				if(i != SkillScript.SKILL_ATTACK && i != SkillScript.SKILL_THROB ) {
 					continue;
 				}
 			}
@@ -1395,7 +1392,7 @@ public class BalanceController : MonoBehaviour {
 
 		// The looping sound stops only once every skill timer has reached zero.
 		if(bTimerFinished) {
-			for (int i = 0; i < (int)SkillScript.SKILL_MAX; ++i) {
+			for (int i = 0; i < SkillScript.SKILL_MAX; ++i) {
 				if (mSaveData.m_fSkillTimer [i] > 0.0f) {
 					bTimerFinished = false;
 					break;
@@ -1418,8 +1415,8 @@ public class BalanceController : MonoBehaviour {
 		// The first level is free once enough days have passed: day 3 for kind 0, day 8 for
 		// WOLV_LILLIPUT, day 15 for WOLV_LECO.
 		bool isFree = (kind == 0 && mSaveData.m_iPetLevel[kind] == 0 && mSaveData.m_iDay > 2)
-			|| (kind == (int)PetScript.WOLV_LILLIPUT && mSaveData.m_iPetLevel[kind] == 0 && mSaveData.m_iDay > 7)
-			|| (kind == (int)PetScript.WOLV_LECO && mSaveData.m_iPetLevel[kind] == 0 && mSaveData.m_iDay > 14);
+			|| (kind == PetScript.WOLV_LILLIPUT && mSaveData.m_iPetLevel[kind] == 0 && mSaveData.m_iDay > 7)
+			|| (kind == PetScript.WOLV_LECO && mSaveData.m_iPetLevel[kind] == 0 && mSaveData.m_iDay > 14);
 		
 		if(!isFree) {
 			int price = mPrefPetData.GetInjury()[kind].price;
@@ -1458,7 +1455,7 @@ public class BalanceController : MonoBehaviour {
 
 		ulong ret = 0;
 
-		ulong price = (ulong)((float)mSaveData.m_lSellPerSecond * durationTime);
+		ulong price = (ulong)(mSaveData.m_lSellPerSecond * durationTime);
 		if(price > 0) {
 			if(mSaveData.m_lChests >= price) {
 				mSaveData.m_lChests -= price;
@@ -1505,7 +1502,7 @@ public class BalanceController : MonoBehaviour {
 			}
 		}
 		
-		if(mSaveData.m_iTransportLevel [(int)PropertyScript.TRANSPORTS_RADIAL_DC] > 40 && level == 20000) {
+		if(mSaveData.m_iTransportLevel [PropertyScript.TRANSPORTS_RADIAL_DC] > 40 && level == 20000) {
 			if(m_iTowerRank == 0) {
 				mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.rank0);
 			}
@@ -1538,7 +1535,7 @@ public class BalanceController : MonoBehaviour {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.storageMax);
 		}
 
-		if (mSaveData.m_iTransportLevel [(int)PropertyScript.TRANSPORTS_RADIAL_DC] >= 40) {
+		if (mSaveData.m_iTransportLevel [PropertyScript.TRANSPORTS_RADIAL_DC] >= 40) {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.transportUniqueMax1);
 		}
 
