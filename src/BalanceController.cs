@@ -230,7 +230,7 @@ public class BalanceController : MonoBehaviour {
 		if(pause) {
 			// Freeze the clock estimate (network tick plus seconds since then × 10,000,000) as the
 			// last save tick, then rebase on it so that timer restarts from zero.
-			mSaveData.m_lLastSaveTick = m_lBootTick + (long)(m_fBootTickTimer * 10000000);
+			mSaveData.m_lLastSaveTick = m_lBootTick + (long)(m_fBootTickTimer * TimeSpan.TicksPerSecond);
 			m_lBootTick = mSaveData.m_lLastSaveTick;
 			m_fBootTickTimer = 0.0f;
 		}
@@ -387,7 +387,7 @@ public class BalanceController : MonoBehaviour {
 		}
 		
 		// Ticks to whole seconds, truncated. For example, 25,000,000 ticks gives 2 seconds.
-		long tickGap = (m_lBootTick - mSaveData.m_lLastSaveTick) / 10000000;
+		long tickGap = (m_lBootTick - mSaveData.m_lLastSaveTick) / TimeSpan.TicksPerSecond;
 		
 		Debug.Log (tickGap.ToString() + " / [ " + m_lBootTick.ToString() + " - " + mSaveData.m_lLastSaveTick.ToString() + " ]" );
 		
@@ -442,7 +442,7 @@ public class BalanceController : MonoBehaviour {
 	public void RefreshSaveData() {
 		mSaveData.m_lSellPerSecond = GetTotalSellUnitPrice ();
 		// Record the current clock estimate so a later offline gap is measured from now.
-		mSaveData.m_lLastSaveTick = m_lBootTick + (long)(m_fBootTickTimer * 10000000);
+		mSaveData.m_lLastSaveTick = m_lBootTick + (long)(m_fBootTickTimer * TimeSpan.TicksPerSecond);
 		mSellPerSecondTimer = 0.0f;
 		m_lLastSellPerSecond = 0;
 
@@ -497,7 +497,7 @@ public class BalanceController : MonoBehaviour {
 		mSaveData.SaveData ();
 
 		// The stored boot tick is the current clock estimate, not the last raw network tick.
-		EncryptedPlayerPrefs.SetString ("pref_boot_tick", (m_lBootTick + (long)(m_fBootTickTimer * 10000000)).ToString());
+		EncryptedPlayerPrefs.SetString ("pref_boot_tick", (m_lBootTick + (long)(m_fBootTickTimer * TimeSpan.TicksPerSecond)).ToString());
 		
 		for (int i=0; i<ShopController.CATEGORY_PROMOTION_COUNT; ++i) {
 			EncryptedPlayerPrefs.SetFloat("pref_scripts_pt_" + i.ToString(), mPromotionTimer[i]);
@@ -924,7 +924,7 @@ public class BalanceController : MonoBehaviour {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.transport1v1);
 		}
 		
-		if(kind == 4) {
+		if(kind == PropertyScript.TRANSPORTS_RADIAL_DC) {
 			if(mSaveData.m_iTransportLevel[kind] >= 30) {
 				CheckTowerRankAchievement(3);
 			}
@@ -1502,7 +1502,7 @@ public class BalanceController : MonoBehaviour {
 			}
 		}
 		
-		if(mSaveData.m_iTransportLevel [PropertyScript.TRANSPORTS_RADIAL_DC] > 40 && level == 20000) {
+		if(mSaveData.m_iTransportLevel [PropertyScript.TRANSPORTS_RADIAL_DC] > PropertyScript.TRANSPORTS_RADIAL_DC_LEVEL && level == 20000) {
 			if(m_iTowerRank == 0) {
 				mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.rank0);
 			}
@@ -1535,7 +1535,7 @@ public class BalanceController : MonoBehaviour {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.storageMax);
 		}
 
-		if (mSaveData.m_iTransportLevel [PropertyScript.TRANSPORTS_RADIAL_DC] >= 40) {
+		if (mSaveData.m_iTransportLevel [PropertyScript.TRANSPORTS_RADIAL_DC] >= PropertyScript.TRANSPORTS_RADIAL_DC_LEVEL) {
 			mPrefAchievement.ReportAchievement(AchievementController.ACHIEVEMENT.transportUniqueMax1);
 		}
 
