@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using Xunit;
 
 /// <summary>
-/// The rules and branches that the jobs rest on.
+/// The rules and branches that the game's features rest on.
 /// </summary>
 public class RuleTests : SceneTest {
 

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
-/// One test for each job of shared/jobs.md, in its order.
+/// One test for each thing that the game does.
 /// </summary>
-public class JobTests : SceneTest {
+public class GameTests : SceneTest {
 
 	[Fact]
 	public void StartResetsANewPlayerReadsTheClockAndReportsAchievements() {
